@@ -1,0 +1,46 @@
+/*
+ * Supplies the user-interface log's file name, rotation size limit, backup count and minimum
+ * level, read once from application settings in the constructor and exposed through read-only
+ * overrides.
+ */
+namespace Starts.Mitetor.Log
+{
+	/// <summary>
+	/// UILog에 대한 요약 설명입니다.
+	/// </summary>
+	public class UILog : AbstractLog
+	{
+		public override string FileName
+		{
+			get{return fileName;}
+						
+		}
+		public override int MaxSize
+		{
+			get{return maxSize;}
+		}
+		public override int MaxCount
+		{
+			get{return maxCount;}
+		}
+		public override int MinLevel
+		{
+			get{return minLevel;}
+		}
+
+		private string fileName = null;
+		private int maxSize = 0;
+		private int maxCount = 0;
+		private int minLevel = 0;
+
+		public UILog()
+		{
+			fileName = System.Configuration.ConfigurationSettings.AppSettings["UILogFileName"];
+			maxSize = int.Parse(System.Configuration.ConfigurationSettings.AppSettings["UILogMaxSize"]);
+			maxCount = int.Parse(System.Configuration.ConfigurationSettings.AppSettings["UILogMaxCount"]);
+			// The level text is converted by the inherited GetLevelFromName. Size and count throw
+			// unless they are integers.
+			minLevel = GetLevelFromName(System.Configuration.ConfigurationSettings.AppSettings["UILogMinLevel"]);
+		}
+	}
+}
