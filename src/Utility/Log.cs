@@ -71,7 +71,7 @@ namespace Utility
         private FileStreamManager()
         {
             fStream = new FileStream(LogConfig.Instance.GetLogFileName,
-                FileMode.OpenOrCreate,
+                FileMode.Append,
                 FileAccess.Write,
                 FileShare.ReadWrite,
                 LogConfig.Instance.BufferSize * 1000,
