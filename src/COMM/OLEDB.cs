@@ -284,6 +284,7 @@ namespace COMM
         #region 事务处理
         public void BeginTransaction()
         {
+            if (conn.State != ConnectionState.Open) conn.Open();
             myTrans = conn.BeginTransaction();
         }
         public void Commit()
