@@ -236,7 +236,7 @@ namespace Log
             // Only the newest vNumber cache rows are scanned: with 250 rows and vNumber 100, i
             // runs from 249 down to 150; a vNumber above the row count makes EndIndex negative and
             // every row is scanned.
-            int EndIndex = m_tblLogCache.Rows.Count - 1 - vNumber;
+            int EndIndex = Math.Max(m_tblLogCache.Rows.Count - 1 - vNumber, -1);
 
             for (int i = m_tblLogCache.Rows.Count - 1; i > EndIndex; i--)
             {

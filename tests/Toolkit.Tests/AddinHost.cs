@@ -49,9 +49,11 @@ namespace Toolkit.Tests
             m_Closer.Start();
             Connected = Host.Connect(Directory.GetFiles(dir, "Log.*.dll").Single(), "Log", "日志");
             Host.Captions["Draw"] = "绘图";
+            AddIn = Host.AddIn;
         }
 
         public bool Connected { get; private set; }
+        readonly object AddIn;
 
         public string LogFile(string name = "DesktopLog.log")
         {
@@ -68,6 +70,14 @@ namespace Toolkit.Tests
                 Messages.Add(form.Text + ":" + (field == null ? "" : field.GetValue(form)));
                 form.Close();
             }
+        }
+
+        /// <summary>
+        /// The open forms of that type from this add-in build.
+        /// </summary>
+        public Form[] Forms(string fullName)
+        {
+            return Application.OpenForms.Cast<Form>().Where(f => f.GetType().FullName == fullName && f.GetType().Assembly == AddIn.GetType().Assembly).ToArray();
         }
 
         public Control Panel

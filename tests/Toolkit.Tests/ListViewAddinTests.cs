@@ -157,7 +157,7 @@ namespace Toolkit.Tests
             using (var a = new AddinHost("ListView"))
             {
                 a.Host.ShowFormByString("Log.FormOptionLog");
-                var page = Application.OpenForms.Cast<Form>().Single(f => f.GetType().FullName == "Log.FormOptionLog");
+                var page = a.Forms("Log.FormOptionLog").Single();
                 var enable = AddinHost.All<CheckBox>(page).Single();
                 var folder = AddinHost.All<TextBox>(page).First(t => t.Name == "LogFolderName");
                 Assert.True(AddinHost.Until(() => folder.Text.Length > 0));
