@@ -73,7 +73,7 @@ namespace Toolkit.Tests
             using (var a = new AddinHost("ListView", "EnableLog", "<Node Name=\"EnableLog\">false</Node>"))
             {
                 Assert.False(a.Display(Info, "Application", "refused"));
-                Assert.Equal(0, a.Find<ListView>().Items.Count);
+                Assert.Empty(a.Find<ListView>().Items);
             }
         }
 
