@@ -16,7 +16,7 @@ namespace System.Data.OleDb
         VarChar = 200
     }
 
-    public sealed class OleDbConnection : IDisposable
+    public sealed class OleDbConnection
     {
         internal NpgsqlConnection Inner;
         string m_ConnectionString = "";
@@ -62,11 +62,6 @@ namespace System.Data.OleDb
                 Inner.Dispose();
                 Inner = null;
             }
-        }
-
-        public void Dispose()
-        {
-            Close();
         }
 
         public OleDbTransaction BeginTransaction()

@@ -22,12 +22,12 @@ namespace DesktopHelp
     {
         public enum EventType
         {
-            geoEventDisplayLog = 80000,
-            geoEventDisplayInfo = 80001,
-            geoEventDisplayFail = 80002,
-            geoEventDisplayWarn = 80003,
-            geoEventDisplayStatus = 80004,
-            geoEventDisplayException = 80005
+            geoEventDisplayLog = geoEventType.geoEventDisplayLog,
+            geoEventDisplayInfo = geoEventType.geoEventDisplayInfo,
+            geoEventDisplayFail = geoEventType.geoEventDisplayFail,
+            geoEventDisplayWarn = geoEventType.geoEventDisplayWarn,
+            geoEventDisplayStatus = geoEventType.geoEventDisplayStatus,
+            geoEventDisplayException = geoEventType.geoEventDisplayException
         }
 
         public IApplication m_App;
@@ -249,23 +249,14 @@ namespace DesktopHelp
     public class FormPageSheet : Form
     {
         protected Panel PageContainer = new Panel();
-        protected Button ButtonApply = new Button();
-        public string AddinName { get; private set; }
-
-        public FormPageSheet()
-            : this("")
-        {
-        }
 
         public FormPageSheet(string strAddinName)
         {
-            AddinName = strAddinName;
+            var apply = new Button { Text = "应用", Dock = DockStyle.Bottom };
+            apply.Click += (s, e) => PageApply();
             PageContainer.Dock = DockStyle.Fill;
-            ButtonApply.Text = "应用";
-            ButtonApply.Dock = DockStyle.Bottom;
-            ButtonApply.Click += (s, e) => PageApply();
             Controls.Add(PageContainer);
-            Controls.Add(ButtonApply);
+            Controls.Add(apply);
         }
 
         protected override void OnShown(EventArgs e)
