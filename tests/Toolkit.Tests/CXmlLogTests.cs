@@ -48,7 +48,9 @@ namespace Toolkit.Tests
             Thread.Sleep(300);
             Assert.False(File.Exists(Path.Combine(m_Folder, "DesktopLog.log")));
             Write(log, "c");
-            Assert.True(AddinHost.Until(() => File.Exists(Path.Combine(m_Folder, "DesktopLog.log")) && Count("DesktopLog.log") == 3));
+            // The batch empties only after the writer has closed the file.
+            Assert.True(AddinHost.Until(() => log.m_NewNode.ChildNodes.Count == 0));
+            Assert.Equal(3, Count("DesktopLog.log"));
             log.Close();
         }
 
