@@ -59,6 +59,15 @@ static int new_handle(struct object *o)
     return 0;
 }
 
+/* Drops one reference; the last one frees the object. The caller holds the lock. */
+static void release(struct object *o)
+{
+    if (--o->refs == 0) {
+        free(o->name);
+        free(o);
+    }
+}
+
 static struct object *get(int h)
 {
     return (h > 0 && h < MAX_HANDLES) ? handles[h] : NULL;
@@ -192,10 +201,7 @@ int WaitForSingleObject(int h, unsigned int milliseconds)
                 break;
             }
         }
-        if (--o->refs == 0) {
-            free(o->name);
-            free(o);
-        }
+        release(o);
     }
     pthread_mutex_unlock(&lock);
     return result;
@@ -208,10 +214,7 @@ int CloseHandle(int h)
     int ok = o != NULL;
     if (ok) {
         handles[h] = NULL;
-        if (--o->refs == 0) {
-            free(o->name);
-            free(o);
-        }
+        release(o);
     } else
         last_error = ERROR_INVALID_HANDLE;
     pthread_mutex_unlock(&lock);
