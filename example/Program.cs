@@ -112,7 +112,7 @@ namespace Example
         /// </summary>
         static void OleDbJob(string server)
         {
-            var p = new COMM.SQLServerPara { ConnectType1 = "SQLServer", UserID1 = "toolkit", Password1 = "toolkit", database1 = "toolkit", SQLServer1 = server };
+            var p = new COMM.SQLServerPara { ConnectType1 = "SQL Server", UserID1 = "toolkit", Password1 = "toolkit", database1 = "toolkit", SQLServer1 = server };
             COMM.LOG.SetPath(false);
             var db = new COMM.OLEDB(p);
             Console.WriteLine("OLEDB connection string: " + db.GetConnectionString());

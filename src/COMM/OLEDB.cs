@@ -55,7 +55,7 @@ namespace COMM
             oleDbCommand1.Connection = oleDbConnection1;
             switch(p.ConnectType1)
             {
-                case "SQLServer":
+                case "SQL Server":
                     oleDbConnection1.ConnectionString = "Provider=SQLOLEDB.1;User ID="+ p.UserID1
                         +";Password="+ p.Password1 +";Initial Catalog="+ p.database1 +";Data Source="+ p.SQLServer1 +"";
                     break;
@@ -208,7 +208,7 @@ namespace COMM
                 oleDbConnection1.Open();
                 oleDbCommand1.CommandText = sql;
                 oleDbDataAdapter1.SelectCommand = oleDbCommand1;
-                ds.Tables[0].Reset();
+                数据集.Tables[0].Reset();
                 oleDbDataAdapter1.Fill(数据集.Tables[0]);
                 r = 0;
             }
@@ -233,7 +233,7 @@ namespace COMM
                 oleDbConnection1.Open();
                 oleDbCommand1.CommandText = sql;
                 oleDbDataAdapter1.SelectCommand = oleDbCommand1;
-                ds.Tables[0].Reset();
+                数据集.Tables[表名].Reset();
                 oleDbDataAdapter1.Fill(数据集.Tables[表名]);
                 r = 0;
             }
@@ -263,7 +263,7 @@ namespace COMM
                 oleDbConnection1.Open();
                 oleDbCommand1.CommandText = sql;
                 oleDbDataAdapter1.SelectCommand = oleDbCommand1;
-                ds.Tables[0].Reset();
+                dt.Reset();
                 oleDbDataAdapter1.Fill(dt);
                 r = 0;
             }
@@ -284,6 +284,7 @@ namespace COMM
         #region 事务处理
         public void BeginTransaction()
         {
+            if (conn == null) { conn = new OleDbConnection(); conn.ConnectionString = oleDbConnection1.ConnectionString; }
             if (conn.State != ConnectionState.Open) conn.Open();
             myTrans = conn.BeginTransaction();
         }
@@ -342,6 +343,7 @@ namespace COMM
             }
             try
             {
+                oleDbCommand1.CommandType = CommandType.Text;
                 oleDbConnection1.Close();
             }
             catch

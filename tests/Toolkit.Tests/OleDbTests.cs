@@ -14,7 +14,7 @@ namespace Toolkit.Tests
     {
         static SQLServerPara Para()
         {
-            var p = new SQLServerPara { ConnectType1 = "SQLServer", UserID1 = "toolkit", Password1 = "toolkit", database1 = "toolkit", SQLServer1 = "localhost" };
+            var p = new SQLServerPara { ConnectType1 = "SQL Server", UserID1 = "toolkit", Password1 = "toolkit", database1 = "toolkit", SQLServer1 = "localhost" };
             LOG.SetPath(false);
             return p;
         }
@@ -29,10 +29,10 @@ namespace Toolkit.Tests
         [Fact]
         public void ConnectionStringFollowsConstructorAndConnectType()
         {
-            var p = new SQLServerPara { ConnectType1 = "SQLServer", ConnectType2 = "SQL Server", UserID1 = "u1", UserID2 = "u2", Password1 = "p1", Password2 = "p2", database1 = "d1", database2 = "d2", SQLServer1 = "s1", SQLServer2 = "s2" };
+            var p = new SQLServerPara { ConnectType1 = "SQL Server", ConnectType2 = "SQL Server", UserID1 = "u1", UserID2 = "u2", Password1 = "p1", Password2 = "p2", database1 = "d1", database2 = "d2", SQLServer1 = "s1", SQLServer2 = "s2" };
             Assert.Equal("Provider=SQLOLEDB.1;User ID=u1;Password=p1;Initial Catalog=d1;Data Source=s1", new OLEDB(p).GetConnectionString());
             Assert.Equal("Provider=SQLOLEDB.1;User ID=u2;Password=p2;Initial Catalog=d2;Data Source=s2", new OLEDB(p, 2).GetConnectionString());
-            Assert.Equal("", new OLEDB(p, 1).GetConnectionString());
+            Assert.Equal(new OLEDB(p).GetConnectionString(), new OLEDB(p, 1).GetConnectionString());
             p.ConnectType1 = "Oracle";
             Assert.Equal("Provider=OraOLEDB.Oracle.1;User ID=u1;Password=p1;Data Source=s1", new OLEDB(p).GetConnectionString());
             p.ConnectType1 = "Sybase";
@@ -52,10 +52,11 @@ namespace Toolkit.Tests
             Assert.Equal(0, db.FillTable(ds));
             Assert.Equal(2, ds.Tables[0].Rows.Count);
             Assert.Equal(0, db.FillTable(ds, "x"));
-            Assert.Equal(4, ds.Tables["x"].Rows.Count);
+            Assert.Equal(2, ds.Tables["x"].Rows.Count);
             var dt = new DataTable();
             Assert.Equal(0, db.FillTable(dt));
             Assert.Equal(1, dt.Rows[0]["id"]);
+            Assert.Equal(2, db.ds.Tables[0].Rows.Count);
         }
 
         [Fact]
@@ -75,9 +76,10 @@ namespace Toolkit.Tests
             Db("DROP TABLE IF EXISTS t_proc; CREATE TABLE t_proc (text varchar(10)); " +
                "CREATE OR REPLACE FUNCTION toolkit_add_row() RETURNS void AS $$ INSERT INTO t_proc VALUES ('proc') $$ LANGUAGE sql").ExecuteCommand();
             // A function call reports no row count (-1, as ADO.NET gives for a SELECT): its effect shows.
-            Db("toolkit_add_row").ExecuteStoredProc();
-            var db = Db("SELECT text FROM t_proc");
-            db.FillTable();
+            var db = Db("toolkit_add_row");
+            db.ExecuteStoredProc();
+            db.sql = "SELECT text FROM t_proc";
+            Assert.Equal(0, db.FillTable());
             Assert.Equal("proc", db.ds.Tables[0].Rows[0]["text"]);
         }
 
@@ -98,6 +100,11 @@ namespace Toolkit.Tests
             var db = Db("SELECT sum(n) AS s FROM t_tx");
             db.FillTable();
             Assert.Equal(3L, db.ds.Tables[0].Rows[0]["s"]);
+            var para = new OLEDB(Para());
+            para.BeginTransaction();
+            para.sql = "INSERT INTO t_tx VALUES (4)";
+            Assert.Equal(1, para.ExecuteCommand(true));
+            para.Commit();
         }
     }
 }
