@@ -1,7 +1,11 @@
 using System;
+using System.Collections;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Starts.Mitetor.Log;
 using Xunit;
 
@@ -80,6 +84,36 @@ namespace Toolkit.Tests
             ds.Tables.Add("T").Columns.Add("C");
             new DataTableLog().Write(LogType.Infomation, "Cls", "Low", ds);
             Assert.False(File.Exists("mitetor/Low.T.csv"));
+        }
+
+        [Fact]
+        public void AFailedCsvWriteLeavesTheFileToTheNextWriter()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("C");
+            var log = new DataTableLog();
+            using (File.Open("mitetor/Locked.csv", FileMode.Create, FileAccess.Write, FileShare.None))
+                log.Write(LogType.Error, "Cls", "Locked", dt);
+            Assert.True(Task.Run(() => log.Write(LogType.Error, "Cls", "Locked", dt)).Wait(5000));
+            Assert.Equal(new[] { "C", "System.String" }, File.ReadAllLines("mitetor/Locked.csv"));
+        }
+
+        [Fact]
+        public void ThePoolWritesQueuedLinesFromABackgroundThread()
+        {
+            var pool = typeof(UILog).Assembly.GetType("Starts.Mitetor.Log.LogPool");
+            pool.GetMethod("Enqueue").Invoke(null, new object[] { new UILog(), "queued" });
+            object queue = ((Hashtable)pool.GetField("hashtable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["mitetor/ui.log"];
+            var thread = (Thread)queue.GetType().GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(queue);
+            Assert.True(thread.IsBackground, "a foreground writer keeps the process from exiting");
+            Assert.True(AddinHost.Until(() => Read("mitetor/ui.log") == "queued\t0" + Environment.NewLine));
+        }
+
+        static string Read(string file)
+        {
+            if (!File.Exists(file)) return null;
+            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return reader.ReadToEnd();
         }
     }
 }

@@ -138,6 +138,7 @@ namespace Starts.Mitetor.Log {
 				//事务释放
 			finally{
 				mut.ReleaseMutex();
+				mut.Close();
 			}
 			
 		}

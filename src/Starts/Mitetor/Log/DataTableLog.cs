@@ -65,8 +65,8 @@ namespace Starts.Mitetor.Log
 
 		public void Write(LogType type, string className, string dsName, DataSet ds)
 		{
-			// The level check happens only here. Each table is written as dsName.TableName, e.g.
-			// "Orders" with table "Lines" becomes "Orders.Lines.csv".
+			// Each table is written as dsName.TableName, e.g. "Orders" with table "Lines" becomes
+			// "Orders.Lines.csv".
 			if ((int)type < this.MinLevel) return;
 			for(int i = 0; i < ds.Tables.Count; i++)
 			{
@@ -77,6 +77,7 @@ namespace Starts.Mitetor.Log
 
 		public void Write(LogType type, string className, string dtName, DataTable dt)
 		{
+			if ((int)type < this.MinLevel) return;
 			try
 			{
 				// filePath is prefixed with no separator added, so the configured value must end
@@ -86,53 +87,60 @@ namespace Starts.Mitetor.Log
 				// by every writer of this file.
 				Mutex mutex = new Mutex(false, fileName.Replace('\\', '_'));
 				mutex.WaitOne();
-				using(StreamWriter writer = new StreamWriter(fileName, false, Encoding.UTF8))
+				try
 				{
-					writer.AutoFlush = true;
-					StringBuilder sb = new StringBuilder();
-					int i;
-					// 칼럼명을 출력한다.
-					for(i = 0; i < dt.Columns.Count; i++)
-                        sb.Append(dt.Columns[i].ColumnName + ",");
-					// Drops the trailing comma. A table with no columns yields an empty line.
-					if (sb.Length > 0) sb.Remove(sb.Length-1, 1);
-					writer.WriteLine(sb.ToString());
-					sb.Length = 0;
-
-					// 칼럼의 타입을 출력한다.
-					for(int j = 0; j < dt.Columns.Count; j++)
-						sb.Append(dt.Columns[j].DataType + ",");
-					if (sb.Length > 0) sb.Remove(sb.Length-1, 1);
-					writer.WriteLine(sb.ToString());
-					
-					// 컬럼의 값을 출력한다.
-					for(int j = 0; j < dt.Rows.Count; j++)
+					using(StreamWriter writer = new StreamWriter(fileName, false, Encoding.UTF8))
 					{
-						sb.Length = 0;
-                        DataRow dr = dt.Rows[j];
+						writer.AutoFlush = true;
+						StringBuilder sb = new StringBuilder();
+						int i;
+						// 칼럼명을 출력한다.
 						for(i = 0; i < dt.Columns.Count; i++)
-						{
-							try
-							{
-								// DBNull is written as <DBNULL> and DateTime as yyyyMMddHHmmss,
-								// e.g. 20240105093000. A value that fails to convert becomes
-								// <CASTERROR> without stopping the row.
-								if (dr[i] == DBNull.Value) sb.Append("<DBNULL>");
-								else if (dr[i].GetType() == typeof(DateTime)) sb.Append(((DateTime)dr[i]).ToString("yyyyMMddHHmmss"));
-								else sb.Append(dr[i].ToString());
-							}
-							catch
-							{
-								sb.Append("<CASTERROR>");
-							}
-
-							sb.Append(",");
-						}
+	                        sb.Append(dt.Columns[i].ColumnName + ",");
+						// Drops the trailing comma. A table with no columns yields an empty line.
 						if (sb.Length > 0) sb.Remove(sb.Length-1, 1);
 						writer.WriteLine(sb.ToString());
+						sb.Length = 0;
+
+						// 칼럼의 타입을 출력한다.
+						for(int j = 0; j < dt.Columns.Count; j++)
+							sb.Append(dt.Columns[j].DataType + ",");
+						if (sb.Length > 0) sb.Remove(sb.Length-1, 1);
+						writer.WriteLine(sb.ToString());
+					
+						// 컬럼의 값을 출력한다.
+						for(int j = 0; j < dt.Rows.Count; j++)
+						{
+							sb.Length = 0;
+	                        DataRow dr = dt.Rows[j];
+							for(i = 0; i < dt.Columns.Count; i++)
+							{
+								try
+								{
+									// DBNull is written as <DBNULL> and DateTime as yyyyMMddHHmmss,
+									// e.g. 20240105093000. A value that fails to convert becomes
+									// <CASTERROR> without stopping the row.
+									if (dr[i] == DBNull.Value) sb.Append("<DBNULL>");
+									else if (dr[i].GetType() == typeof(DateTime)) sb.Append(((DateTime)dr[i]).ToString("yyyyMMddHHmmss"));
+									else sb.Append(dr[i].ToString());
+								}
+								catch
+								{
+									sb.Append("<CASTERROR>");
+								}
+
+								sb.Append(",");
+							}
+							if (sb.Length > 0) sb.Remove(sb.Length-1, 1);
+							writer.WriteLine(sb.ToString());
+						}
 					}
 				}
-				mutex.ReleaseMutex();
+				finally
+				{
+					mutex.ReleaseMutex();
+					mutex.Close();
+				}
 			} 
 			catch(Exception) {}
 		}

@@ -60,6 +60,7 @@ namespace Starts.Mitetor.Log
 			// The writer thread starts immediately, so lines enqueued right after construction are
 			// picked up within about a second.
 			thread = new Thread(new ThreadStart(Write));
+			thread.IsBackground = true;
 			thread.Start();
 		}
 
@@ -67,48 +68,55 @@ namespace Starts.Mitetor.Log
 		{
 			Mutex mutex = new Mutex(false, FileName.Replace('\\', '_'));
 			mutex.WaitOne();
-			while(Count > 0)
+			try
 			{
-				bool isFileOverFlow = false;
-				using (StreamWriter writer = new StreamWriter(FileName, true, Encoding.UTF8))
+				while(Count > 0)
 				{
-					writer.AutoFlush = true;
-					while(Count > 0)
+					bool isFileOverFlow = false;
+					using (StreamWriter writer = new StreamWriter(FileName, true, Encoding.UTF8))
 					{
-						string line = Dequeue();
-						// Each line gets a tab and the number of lines still queued after it.
-						writer.WriteLine(line + "\t" + Count);
-
-						FileInfo file = new FileInfo(FileName);
-						// Size is checked after each line, so the file can exceed MaxFileSize by
-						// up to one line before rotating.
-						if (file.Length > MaxFileSize)
+						writer.AutoFlush = true;
+						while(Count > 0)
 						{
-							isFileOverFlow = true;
-							break;
+							string line = Dequeue();
+							// Each line gets a tab and the number of lines still queued after it.
+							writer.WriteLine(line + "\t" + Count);
+
+							FileInfo file = new FileInfo(FileName);
+							// Size is checked after each line, so the file can exceed MaxFileSize by
+							// up to one line before rotating.
+							if (file.Length > MaxFileSize)
+							{
+								isFileOverFlow = true;
+								break;
+							}
 						}
 					}
-				}
 
-				if (isFileOverFlow)
-				{
-					// With MaxFileCount 3, name2 is deleted, name1 moves to name2, and name moves
-					// to name1. An empty name is then created, and the outer loop keeps writing
-					// the remaining lines.
-					FileInfo oldFile = new FileInfo(FileName+(MaxFileCount-1));
-					oldFile.Delete();
-					for(int i = MaxFileCount-2; i >= 1; i--)
+					if (isFileOverFlow)
 					{
-						FileInfo file = new FileInfo(FileName+i);
-						if (file.Exists) file.MoveTo(FileName+(i+1));
+						// With MaxFileCount 3, name2 is deleted, name1 moves to name2, and name moves
+						// to name1. An empty name is then created, and the outer loop keeps writing
+						// the remaining lines.
+						FileInfo oldFile = new FileInfo(FileName+(MaxFileCount-1));
+						oldFile.Delete();
+						for(int i = MaxFileCount-2; i >= 1; i--)
+						{
+							FileInfo file = new FileInfo(FileName+i);
+							if (file.Exists) file.MoveTo(FileName+(i+1));
+						}
+						FileInfo final = new FileInfo(FileName);
+						if (final.Exists) final.MoveTo(FileName+"1");
+						FileInfo log = new FileInfo(FileName);
+						log.Create().Close();
 					}
-					FileInfo final = new FileInfo(FileName);
-					if (final.Exists) final.MoveTo(FileName+"1");
-					FileInfo log = new FileInfo(FileName);
-					log.Create().Close();
 				}
 			}
-			mutex.ReleaseMutex();
+			finally
+			{
+				mutex.ReleaseMutex();
+				mutex.Close();
+			}
 		}
 
 		/// <summary>
