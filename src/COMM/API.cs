@@ -7,7 +7,7 @@ namespace COMM
     {
         #region Windows API Constants
 
-        public const int INFINITE = 0xFFFF;
+        public const int INFINITE = unchecked((int)0xFFFFFFFF);
         public const int ERROR_ALREADY_EXISTS = 183;
 
         #endregion
