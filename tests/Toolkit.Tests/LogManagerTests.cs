@@ -27,14 +27,16 @@ namespace Toolkit.Tests
             var error = new InvalidOperationException("bad");
 
             manager.PCCarerInfo("Orders", "Save", "id=1");
-            manager.SystemError("ignored", error);
+            manager.SystemError("save failed", error);
+            manager.SystemError("no exception", null);
             manager.SystemInfo("{0} items", 3);
 
-            var events = memory.GetEvents().Select(e => Tuple.Create(e.LoggerName, e.Level, e.RenderedMessage));
+            var events = memory.GetEvents().Select(e => Tuple.Create(e.LoggerName, e.Level, e.RenderedMessage + e.ExceptionObject?.Message));
             Assert.Equal(new[]
             {
                 Tuple.Create("PCCarer", Level.Info, "P7$Orders$Save$id=1"),
-                Tuple.Create("System", Level.Error, error.ToString()),
+                Tuple.Create("System", Level.Error, "save failedbad"),
+                Tuple.Create("System", Level.Error, "no exception"),
                 Tuple.Create("System", Level.Debug, "3 items"),
             }, events);
         }

@@ -31,7 +31,7 @@ namespace Evvitor.PCCarer.Client.Framework.Log
 
         public void SystemError(string message, Exception e)
         {
-            systemlogger.Error(e.ToString());
+            systemlogger.Error(message, e);
         }
 
         public void SystemInfo(string format, params object[] args)
