@@ -9,8 +9,8 @@ namespace COMM
     public class LOG
     {
         private static string _debug="0";
-        private static string _file;
-        private static string _fileold;
+        [ThreadStatic] private static string _file;
+        [ThreadStatic] private static string _fileold;
         private static string _path = "C:\\LOG";
         public static int recday = 15;
         /// <summary>

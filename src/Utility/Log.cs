@@ -84,7 +84,10 @@ namespace Utility
         {
             get
             {
-                if (m_Instance == null) m_Instance = new FileStreamManager();
+                lock (typeof(FileStreamManager))
+                {
+                    if (m_Instance == null) m_Instance = new FileStreamManager();
+                }
                 return m_Instance;
             }
         }
