@@ -230,7 +230,10 @@ namespace Log
                 }
                 else
                 {
+                    // A name that cannot be created now will not be creatable under the next
+                    // number either, so the flush gives up instead of probing names for ever.
                     fs = OpenFileStream(strFile);
+                    if (fs == null) return null;
                 }
                 if (fs != null)
                 {
@@ -336,6 +339,9 @@ namespace Log
                 // the file from its start.
                 fs.Seek(0, System.IO.SeekOrigin.Begin);
                 doc.Save(fs);
+                // Cuts off what is left of a longer old file, such as a damaged one replaced by a
+                // fresh document.
+                fs.SetLength(fs.Position);
                 fs.Dispose();
                 ClearNewNode();
             }

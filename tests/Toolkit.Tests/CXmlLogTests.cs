@@ -55,6 +55,17 @@ namespace Toolkit.Tests
         }
 
         [Fact]
+        public void ADamagedFileIsReplacedWhole()
+        {
+            dynamic log = Make(0, 1, 100, 1 << 20);
+            File.WriteAllText(Path.Combine(m_Folder, "DesktopLog.log"), "damaged " + new string('x', 1000));
+            Write(log, "a");
+            Assert.True(AddinHost.Until(() => log.m_NewNode.ChildNodes.Count == 0));
+            Assert.Equal(1, Count("DesktopLog.log"));
+            log.Close();
+        }
+
+        [Fact]
         public void AtTheSizeLimitFilesRollOverToNumberedNames()
         {
             dynamic log = Make(0, 1, 100, 400);
