@@ -206,8 +206,8 @@ namespace Log
             set
             {
                 m_nMaxLogCache = value;
-                // Rebuilds the view by scanning up to this many of the newest cache rows.
-                reLoadTable(m_nMaxLogCache);
+                // Rebuilds the view, at most MaxLogView rows, from the newest cache rows.
+                reLoadTable(m_nMaxLogView);
 
             }
         }
@@ -234,11 +234,11 @@ namespace Log
             }
 
             // Only the newest vNumber cache rows are scanned: with 250 rows and vNumber 100, i
-            // runs from 249 down to 150; a vNumber above the row count makes EndIndex negative and
+            // runs from 150 up to 249; a vNumber above the row count makes EndIndex negative and
             // every row is scanned.
             int EndIndex = Math.Max(m_tblLogCache.Rows.Count - 1 - vNumber, -1);
 
-            for (int i = m_tblLogCache.Rows.Count - 1; i > EndIndex; i--)
+            for (int i = EndIndex + 1; i < m_tblLogCache.Rows.Count; i++)
             {
                 drSource = m_tblLogCache.Rows[i];
 
@@ -251,13 +251,10 @@ namespace Log
                 for (int n = 0, l = m_tblLogCache.Columns.Count; n < l; n++)
                 {
                     col = m_tblLogCache.Columns[n];
-                    // NotIcoPath is left empty in rebuilt rows.
-                    if ("NotIcoPath" == col.ColumnName)
-                        continue;
                     drTarget[col.ColumnName] = drSource[col.ColumnName];
                 }
 
-                // Rows are added newest first, because the loop walks backwards.
+                // Rows are added oldest first, as AppendLog adds them.
                 m_tblLogView.LoadDataRow(drTarget.ItemArray, false);
             }
         }
@@ -304,8 +301,9 @@ namespace Log
         bool IsViewLog(DataRow vRow)
         {
            
-            // Type is stored as text in the row and converted back to its numeric code here.
-            Int32 nEventType =Convert.ToInt32(vRow["Type"]);
+            // Type is stored as text in the row and converted back to its numeric code here; a
+            // missing Type counts as 0, as GetEventIcon and AlertLog read it.
+            Int32 nEventType = vRow.IsNull("Type") ? 0 : Convert.ToInt32(vRow["Type"]);
             switch (nEventType)
             {
                 // Each known code maps to one filter flag; 80004, 80000 and any other code never
@@ -424,37 +422,47 @@ namespace Log
 
         private void toolStripButtonAlert_Click(object sender, EventArgs e)
         {
-            // Persists the inverted alert flag and saves the settings to file.
+            // Persists and takes the inverted alert flag, then saves the settings to file.
             m_Help.WriteValue("IAddin\\Log\\ShouldAlert", !ShouldAlert );
+            this.ShouldAlert = !ShouldAlert;
             m_Help.AddinValueToFile();
         }
 
         private void toolStripMenuItemLogAll_Click(object sender, EventArgs e)
         {
             // The three filter entries act as one choice: the picked flag is set and the other two
-            // are cleared in memory, while only the picked key is written as true.
+            // are cleared, in memory and in the settings, and the view is rebuilt under it.
             m_Help.WriteValue("IAddin\\Log\\AlertAll",true);
+            m_Help.WriteValue("IAddin\\Log\\AlertError", false);
+            m_Help.WriteValue("IAddin\\Log\\AlertWarn", false);
             this.AlertAll = true;
             this.AlertError = false;
             this.AlertWarn = false;
+            reLoadTable(m_nMaxLogView);
              m_Help.AddinValueToFile();
         }
 
         private void toolStripMenuItemLogError_Click(object sender, EventArgs e)
         {
             m_Help.WriteValue("IAddin\\Log\\AlertError", true);
+            m_Help.WriteValue("IAddin\\Log\\AlertAll", false);
+            m_Help.WriteValue("IAddin\\Log\\AlertWarn", false);
             this.AlertAll = false;
             this.AlertError = true;
             this.AlertWarn = false;
+            reLoadTable(m_nMaxLogView);
             m_Help.AddinValueToFile();
         }
 
         private void toolStripMenuItemLogWarn_Click(object sender, EventArgs e)
         {
             m_Help.WriteValue("IAddin\\Log\\AlertWarn", true);
+            m_Help.WriteValue("IAddin\\Log\\AlertAll", false);
+            m_Help.WriteValue("IAddin\\Log\\AlertError", false);
             this.AlertAll = false;
             this.AlertError = false;
             this.AlertWarn = true;
+            reLoadTable(m_nMaxLogView);
             m_Help.AddinValueToFile();
         }
         #region 成员

@@ -51,11 +51,16 @@ namespace Toolkit.Tests
 
                 a.Display(Info, "Last", "v");
                 Assert.Equal(new[] { "80002:P80002", "80005:P80005", "80001:Last" }, Types(a));
+                var noType = new CDictionary();
+                noType["Provider"] = "NoType";
+                Assert.True(FormLog(a).AppendLog(noType, false));
 
+                FormLog(a).MaxLogCache = 1000;
+                Assert.Equal(new[] { "80005:P80005", "80001:Last" }, Types(a));
                 FormLog(a).MaxLogCache = 4;
                 a.Display(Info, "More", "v");
                 var cache = (DataTable)FormLog(a).GetType().GetField("m_tblLogCache", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FormLog(a));
-                Assert.Equal(new[] { "P80004", "P80005", "Last", "More" }, cache.Rows.Cast<DataRow>().Skip(cache.Rows.Count - 4).Select(r => (string)r["Provider"]));
+                Assert.Equal(new[] { "P80005", "Last", "NoType", "More" }, cache.Rows.Cast<DataRow>().Skip(cache.Rows.Count - 4).Select(r => (string)r["Provider"]));
                 Assert.True(cache.Rows.Count <= 8);
             }
         }
@@ -71,16 +76,18 @@ namespace Toolkit.Tests
                 Tool(a, "toolStripMenuItemLogWarn").PerformClick();
                 a.Display(Warn, "W2", "v");
                 a.Display(Info, "I2", "v");
-                Assert.Equal(new[] { "80001:I", "80002:F", "80003:W2" }, Types(a));
+                Assert.Equal(new[] { "80003:W", "80003:W2" }, Types(a));
                 Tool(a, "toolStripMenuItemLogError").PerformClick();
                 Tool(a, "toolStripButtonAlert").PerformClick();
+                a.Display(Info, "I3", "pop-up");
+                a.Forms("Log.AlertWindow").Single().Close();
                 Tool(a, "toolStripButtonPause").PerformClick();
                 a.Display(Fail, "paused", "not in the file");
                 Assert.Equal("80002:paused", Types(a).Last());
                 a.Host.Disconnect();
                 Assert.DoesNotContain("not in the file", File.ReadAllText(a.LogFile()));
                 string saved = File.ReadAllText(a.Settings);
-                Assert.Contains("<Node Name=\"AlertWarn\">True</Node>", saved);
+                Assert.Contains("<Node Name=\"AlertWarn\">False</Node>", saved);
                 Assert.Contains("<Node Name=\"AlertError\">True</Node>", saved);
                 Assert.Contains("<Node Name=\"ShouldAlert\">True</Node>", saved);
                 Assert.Contains("<Node Name=\"IsLogPause\">True</Node>", saved);
