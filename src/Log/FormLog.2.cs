@@ -328,15 +328,15 @@ namespace Log
         public void AppendLog(string strProvier, string strTimer, string vLogType, string strLog, string strPostion)
         {
             strProvier = ProviderName(strProvier);
-            // A zero count is treated as 1. Oldest rows are removed until no more than icount
-            // remain before the new row is added; with MaxLog at 1000 and 1001 rows, one row is
-            // removed.
+            // A zero count is treated as 1. Oldest rows are removed until fewer than icount remain
+            // before the new row is added, so the list keeps icount rows; with MaxLog at 1000 and
+            // 1000 rows, one row is removed.
             int icount = Convert.ToInt32(this.MaxLog.Value);
             if (icount == 0)
             {
                 icount = 1;
             }
-            while (listViewLog.Items.Count > icount)
+            while (listViewLog.Items.Count >= icount)
             {
                 listViewLog.Items.RemoveAt(0);
             }
@@ -374,7 +374,7 @@ namespace Log
                 CDesktopHelp.AppendXmlAttribute(vLog, "Time", item.SubItems[1].Text);
                 CDesktopHelp.AppendXmlAttribute(vLog, "Type", item.SubItems[2].Text);
                 vLog.AppendChild(vLog.OwnerDocument.CreateElement("Content")).InnerXml = item.SubItems[3].Text;
-                vLog.AppendChild(vLog.OwnerDocument.CreateElement("Postion")).InnerXml = item.SubItems[4].Text;
+                vLog.AppendChild(vLog.OwnerDocument.CreateElement("Position")).InnerXml = item.SubItems[4].Text;
             }
             catch
             {

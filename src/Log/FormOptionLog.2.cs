@@ -65,9 +65,9 @@ namespace Log
             SetGDCFile();
             LogFileName.Text = CLog.m_Help.ReadAddinValue<string>("LogFileName","");
 
-            MaxTimeWrite.Value = (decimal)ReadIntConfig("FileLogCacheTimer", 50, 0, 600);
-            MaxCountWite.Value = (decimal)ReadIntConfig("MaxFileLogCache", 50, 1, 100);
-            MaxCacheCount.Value = (decimal)ReadIntConfig("MaxLogCache", 1000, 1, 10000);
+            MaxTimeWrite.Value = (decimal)ReadIntConfig("FileLogCacheTimer", 50, 50, 600);
+            MaxCountWite.Value = (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100);
+            MaxCacheCount.Value = (decimal)ReadIntConfig("MaxLogCache", 1000, 1000, 10000);
             MaxLogFileSize.Value = (decimal)ReadIntConfig("MaxLogFileSize", 1, 1, 100);
 
             SyveVik.IList keys = CLog.m_Help.EnumAddinConfigChild("LogTypes");
@@ -113,22 +113,22 @@ namespace Log
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("LogFileName", "FileName", true, LogFileName.Text);
             }
-            if (MaxTimeWrite.Value != (decimal)ReadIntConfig("FileLogCacheTimer", 50, 0, 600))
+            if (MaxTimeWrite.Value != (decimal)ReadIntConfig("FileLogCacheTimer", 50, 50, 600))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("FileLogCacheTimer", typeof(int).ToString(), true, MaxTimeWrite.Value);
             }
-            if (MaxCountWite.Value != (decimal)ReadIntConfig("MaxFileLogCache", 50, 1, 100))
+            if (MaxCountWite.Value != (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("MaxFileLogCache", typeof(int).ToString(), true, MaxCountWite.Value);
             }
-            if (MaxCacheCount.Value != (decimal)ReadIntConfig("MaxLogCache", 1000, 1, 10000))
+            if (MaxCacheCount.Value != (decimal)ReadIntConfig("MaxLogCache", 1000, 1000, 10000))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("MaxLogCache", typeof(int).ToString(), true, MaxCacheCount.Value);
             }
-            if (MaxLogFileSize.Value != (decimal)ReadIntConfig("MaxLogFileSize", 50, 1, 100))
+            if (MaxLogFileSize.Value != (decimal)ReadIntConfig("MaxLogFileSize", 1, 1, 100))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("MaxLogFileSize", typeof(int).ToString(), true, MaxLogFileSize.Value);
@@ -163,10 +163,12 @@ namespace Log
 
         private void ButtonSelectFont_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog fbd = new FolderBrowserDialog();
-            if (fbd.ShowDialog() !=DialogResult.OK)
-                return;
-            LogFolderName.Text = fbd.SelectedPath;
+            using (FolderBrowserDialog fbd = new FolderBrowserDialog())
+            {
+                if (fbd.ShowDialog() !=DialogResult.OK)
+                    return;
+                LogFolderName.Text = fbd.SelectedPath;
+            }
             SetGDCFile();
         }
         private void SetGDCFile()
@@ -181,10 +183,16 @@ namespace Log
             }
 
             CLog.m_Help.m_strName = "DLGCatalog";
-            CLog.m_Help.SaveAddinValue("TxtTempPath", "Directory", false, stGDC);
-            CLog.m_Help.SaveAddinValue("TxtLogFile", "Directory", false, stGDC + "\\Log.txt");
-            CLog.m_Help.SaveAddinValue("TxtOutPutPath", "Directory", false, stGDC);
-            CLog.m_Help.m_strName = "Log";
+            try
+            {
+                CLog.m_Help.SaveAddinValue("TxtTempPath", "Directory", false, stGDC);
+                CLog.m_Help.SaveAddinValue("TxtLogFile", "Directory", false, stGDC + "\\Log.txt");
+                CLog.m_Help.SaveAddinValue("TxtOutPutPath", "Directory", false, stGDC);
+            }
+            finally
+            {
+                CLog.m_Help.m_strName = "Log";
+            }
 
         }
         protected override void Dispose(bool disposing)

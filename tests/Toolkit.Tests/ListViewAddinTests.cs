@@ -42,8 +42,8 @@ namespace Toolkit.Tests
                 a.Find<NumericUpDown>().Value = 100;
                 for (int i = 0; i < 105; i++)
                     a.Display(Info, "Application", "n" + i);
-                Assert.Equal(101, list.Items.Count);
-                Assert.EndsWith("|n4", Rows(list)[0]);
+                Assert.Equal(100, list.Items.Count);
+                Assert.EndsWith("|n5", Rows(list)[0]);
             }
         }
 
@@ -176,6 +176,13 @@ namespace Toolkit.Tests
                 string saved = File.ReadAllText(a.Settings);
                 Assert.Contains("<Node Name=\"EnableLog\" Type=\"System.Boolean\">False</Node>", saved);
                 Assert.Contains("<Node Name=\"LogFolder\" Type=\"Directory\">../Data/Log", saved);
+                page.Hide();
+            }
+            using (var a = new AddinHost("ListView", "MaxFileLogCache", "<Node Name=\"MaxFileLogCache\">2</Node>"))
+            {
+                a.Host.ShowFormByString("Log.FormOptionLog");
+                var page = a.Forms("Log.FormOptionLog").Single(f => f.Visible);
+                Assert.Equal(50, AddinHost.All<NumericUpDown>(page).Single(n => n.Name == "MaxCountWite").Value);
                 page.Hide();
             }
         }
