@@ -6,8 +6,8 @@ namespace Log
 	public class LOG
 	{
 		private static string _debug;
-		private static string _file;
-		private static string _fileold;
+		[ThreadStatic] private static string _file;
+		[ThreadStatic] private static string _fileold;
 		private static string _path;
 		public static int recday;
 		static LOG()
@@ -48,18 +48,16 @@ namespace Log
 			try 
 				{
 		    	System.IO.File.Delete(_fileold);	
-				System.IO.StreamWriter myFile=new StreamWriter(_file,true);
-				myFile.Write(s);
-				myFile.Close();	
+				using (System.IO.StreamWriter myFile=new StreamWriter(_file,true))
+					myFile.Write(s);
 				}
 		catch
 			{
 		   		try 
 		   			{
 		   			System.IO.Directory.CreateDirectory(_path);
-					System.IO.StreamWriter myFile=new StreamWriter(_file,true);
-					myFile.Write(s);
-					myFile.Close();	
+					using (System.IO.StreamWriter myFile=new StreamWriter(_file,true))
+						myFile.Write(s);
 					} 
 				catch 
 					{

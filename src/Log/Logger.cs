@@ -68,11 +68,14 @@ namespace Log
         {
             get
             {
-                // Created on first access and kept afterwards, so every caller shares the same
-                // file handle.
-                if (instance == null)
+                // Created on first access, under a lock, and kept afterwards, so every caller shares
+                // the same file handle.
+                lock (typeof(Logger))
                 {
-                    instance = new Logger();
+                    if (instance == null)
+                    {
+                        instance = new Logger();
+                    }
                 }
                 return instance;
             }
