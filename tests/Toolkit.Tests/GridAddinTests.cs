@@ -81,6 +81,7 @@ namespace Toolkit.Tests
                 Tool(a, "toolStripButtonAlert").PerformClick();
                 a.Display(Info, "I3", "pop-up");
                 a.Forms("Log.AlertWindow").Single().Close();
+                Assert.True(AddinHost.Until(() => a.Forms("Log.AlertWindow").Length == 0));
                 Tool(a, "toolStripButtonPause").PerformClick();
                 a.Display(Fail, "paused", "not in the file");
                 Assert.Equal("80002:paused", Types(a).Last());

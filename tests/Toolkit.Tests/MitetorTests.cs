@@ -87,14 +87,15 @@ namespace Toolkit.Tests
         }
 
         [Fact]
-        public void AFailedCsvWriteLeavesTheFileToTheNextWriter()
+        public async Task AFailedCsvWriteLeavesTheFileToTheNextWriter()
         {
             var dt = new DataTable();
             dt.Columns.Add("C");
             var log = new DataTableLog();
             using (File.Open("mitetor/Locked.csv", FileMode.Create, FileAccess.Write, FileShare.None))
                 log.Write(LogType.Error, "Cls", "Locked", dt);
-            Assert.True(Task.Run(() => log.Write(LogType.Error, "Cls", "Locked", dt)).Wait(5000));
+            var next = Task.Run(() => log.Write(LogType.Error, "Cls", "Locked", dt));
+            Assert.Same(next, await Task.WhenAny(next, Task.Delay(5000)));
             Assert.Equal(new[] { "C", "System.String" }, File.ReadAllLines("mitetor/Locked.csv"));
         }
 
