@@ -105,6 +105,8 @@ namespace Toolkit.Tests
             para.sql = "INSERT INTO t_tx VALUES (4)";
             Assert.Equal(1, para.ExecuteCommand(true));
             para.Commit();
+            db.FillTable();
+            Assert.Equal(7L, db.ds.Tables[0].Rows[0]["s"]);
         }
     }
 }
