@@ -16,10 +16,10 @@ namespace Log
         private System.Windows.Forms.CheckBox CheckEnableLog;
         private System.Windows.Forms.TextBox LogFolderName;
         private System.Windows.Forms.TextBox LogFileName;
-        private System.Windows.Forms.Button ButtonSelectFont;
+        private System.Windows.Forms.Button ButtonSelectFolder;
         private System.Windows.Forms.NumericUpDown MaxLogFileSize;
         private System.Windows.Forms.NumericUpDown MaxCacheCount;
-        private System.Windows.Forms.NumericUpDown MaxCountWite;
+        private System.Windows.Forms.NumericUpDown MaxCountWrite;
         private System.Windows.Forms.NumericUpDown MaxTimeWrite;
         private System.Windows.Forms.CheckedListBox checkedListBox1;
 
@@ -33,7 +33,7 @@ namespace Log
             strValue = CLog.m_Help.AbsoluteFile(strValue);
             if (!string.IsNullOrEmpty(strValue))
             {
-                ButtonSelectFont.Image = System.Drawing.Image.FromFile(strValue);
+                ButtonSelectFolder.Image = System.Drawing.Image.FromFile(strValue);
             }
             PageContainer.Controls.Add(new DesktopHelp.CCHMHelpControl(CLog.m_Help, 100));
         }
@@ -51,10 +51,10 @@ namespace Log
         {
             CheckEnableLog.Checked = CLog.m_Help.ReadAddinValue<bool>("EnableLog", true);
             LogFolderName.Enabled = CheckEnableLog.Checked;
-            ButtonSelectFont.Enabled = CheckEnableLog.Checked;
+            ButtonSelectFolder.Enabled = CheckEnableLog.Checked;
             LogFileName.Enabled = CheckEnableLog.Checked;
             MaxTimeWrite.Enabled = CheckEnableLog.Checked;
-            MaxCountWite.Enabled = CheckEnableLog.Checked;
+            MaxCountWrite.Enabled = CheckEnableLog.Checked;
             MaxCacheCount.Enabled = CheckEnableLog.Checked;
             MaxLogFileSize.Enabled = CheckEnableLog.Checked;
             checkedListBox1.Enabled = CheckEnableLog.Checked;
@@ -66,7 +66,7 @@ namespace Log
             LogFileName.Text = CLog.m_Help.ReadAddinValue<string>("LogFileName","");
 
             MaxTimeWrite.Value = (decimal)ReadIntConfig("FileLogCacheTimer", 50, 50, 600);
-            MaxCountWite.Value = (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100);
+            MaxCountWrite.Value = (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100);
             MaxCacheCount.Value = (decimal)ReadIntConfig("MaxLogCache", 1000, 1000, 10000);
             MaxLogFileSize.Value = (decimal)ReadIntConfig("MaxLogFileSize", 1, 1, 100);
 
@@ -118,10 +118,10 @@ namespace Log
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("FileLogCacheTimer", typeof(int).ToString(), true, MaxTimeWrite.Value);
             }
-            if (MaxCountWite.Value != (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100))
+            if (MaxCountWrite.Value != (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100))
             {
                 bChange = true;
-                CLog.m_Help.SaveAddinValue("MaxFileLogCache", typeof(int).ToString(), true, MaxCountWite.Value);
+                CLog.m_Help.SaveAddinValue("MaxFileLogCache", typeof(int).ToString(), true, MaxCountWrite.Value);
             }
             if (MaxCacheCount.Value != (decimal)ReadIntConfig("MaxLogCache", 1000, 1000, 10000))
             {
@@ -152,16 +152,16 @@ namespace Log
         private void CheckEnableLog_CheckedChanged(object sender, EventArgs e)
         {
             LogFolderName.Enabled = CheckEnableLog.Checked;
-            ButtonSelectFont.Enabled = CheckEnableLog.Checked;
+            ButtonSelectFolder.Enabled = CheckEnableLog.Checked;
             LogFileName.Enabled = CheckEnableLog.Checked;
             MaxTimeWrite.Enabled = CheckEnableLog.Checked;
-            MaxCountWite.Enabled = CheckEnableLog.Checked;
+            MaxCountWrite.Enabled = CheckEnableLog.Checked;
             MaxCacheCount.Enabled = CheckEnableLog.Checked;
             MaxLogFileSize.Enabled = CheckEnableLog.Checked;
             checkedListBox1.Enabled = CheckEnableLog.Checked;
         }
 
-        private void ButtonSelectFont_Click(object sender, EventArgs e)
+        private void ButtonSelectFolder_Click(object sender, EventArgs e)
         {
             using (FolderBrowserDialog fbd = new FolderBrowserDialog())
             {
@@ -215,9 +215,9 @@ namespace Log
             this.checkedListBox1 = new System.Windows.Forms.CheckedListBox();
             this.MaxLogFileSize = new System.Windows.Forms.NumericUpDown();
             this.MaxCacheCount = new System.Windows.Forms.NumericUpDown();
-            this.MaxCountWite = new System.Windows.Forms.NumericUpDown();
+            this.MaxCountWrite = new System.Windows.Forms.NumericUpDown();
             this.MaxTimeWrite = new System.Windows.Forms.NumericUpDown();
-            this.ButtonSelectFont = new System.Windows.Forms.Button();
+            this.ButtonSelectFolder = new System.Windows.Forms.Button();
             this.LogFileName = new System.Windows.Forms.TextBox();
             System.Windows.Forms.Label label7 = new System.Windows.Forms.Label();
             System.Windows.Forms.Label label6 = new System.Windows.Forms.Label();
@@ -231,7 +231,7 @@ namespace Log
             this.groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.MaxLogFileSize)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.MaxCacheCount)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.MaxCountWite)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.MaxCountWrite)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.MaxTimeWrite)).BeginInit();
             this.SuspendLayout();
             // 
@@ -331,10 +331,10 @@ namespace Log
             this.groupBox1.Controls.Add(label8);
             this.groupBox1.Controls.Add(this.MaxLogFileSize);
             this.groupBox1.Controls.Add(this.MaxCacheCount);
-            this.groupBox1.Controls.Add(this.MaxCountWite);
+            this.groupBox1.Controls.Add(this.MaxCountWrite);
             this.groupBox1.Controls.Add(this.MaxTimeWrite);
             this.groupBox1.Controls.Add(label7);
-            this.groupBox1.Controls.Add(this.ButtonSelectFont);
+            this.groupBox1.Controls.Add(this.ButtonSelectFolder);
             this.groupBox1.Controls.Add(this.LogFileName);
             this.groupBox1.Controls.Add(label6);
             this.groupBox1.Controls.Add(label5);
@@ -409,18 +409,18 @@ namespace Log
             0,
             0});
             // 
-            // MaxCountWite
+            // MaxCountWrite
             // 
-            this.MaxCountWite.Location = new System.Drawing.Point(153, 150);
-            this.MaxCountWite.Minimum = new decimal(new int[] {
+            this.MaxCountWrite.Location = new System.Drawing.Point(153, 150);
+            this.MaxCountWrite.Minimum = new decimal(new int[] {
             50,
             0,
             0,
             0});
-            this.MaxCountWite.Name = "MaxCountWite";
-            this.MaxCountWite.Size = new System.Drawing.Size(149, 21);
-            this.MaxCountWite.TabIndex = 16;
-            this.MaxCountWite.Value = new decimal(new int[] {
+            this.MaxCountWrite.Name = "MaxCountWrite";
+            this.MaxCountWrite.Size = new System.Drawing.Size(149, 21);
+            this.MaxCountWrite.TabIndex = 16;
+            this.MaxCountWrite.Value = new decimal(new int[] {
             50,
             0,
             0,
@@ -453,14 +453,14 @@ namespace Log
             0,
             0});
             // 
-            // ButtonSelectFont
+            // ButtonSelectFolder
             // 
-            this.ButtonSelectFont.Location = new System.Drawing.Point(422, 42);
-            this.ButtonSelectFont.Name = "ButtonSelectFont";
-            this.ButtonSelectFont.Size = new System.Drawing.Size(25, 23);
-            this.ButtonSelectFont.TabIndex = 13;
-            this.ButtonSelectFont.UseVisualStyleBackColor = true;
-            this.ButtonSelectFont.Click += new System.EventHandler(this.ButtonSelectFont_Click);
+            this.ButtonSelectFolder.Location = new System.Drawing.Point(422, 42);
+            this.ButtonSelectFolder.Name = "ButtonSelectFolder";
+            this.ButtonSelectFolder.Size = new System.Drawing.Size(25, 23);
+            this.ButtonSelectFolder.TabIndex = 13;
+            this.ButtonSelectFolder.UseVisualStyleBackColor = true;
+            this.ButtonSelectFolder.Click += new System.EventHandler(this.ButtonSelectFolder_Click);
             // 
             // LogFileName
             // 
@@ -484,7 +484,7 @@ namespace Log
             this.groupBox1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.MaxLogFileSize)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.MaxCacheCount)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.MaxCountWite)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.MaxCountWrite)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.MaxTimeWrite)).EndInit();
             this.ResumeLayout(false);
 

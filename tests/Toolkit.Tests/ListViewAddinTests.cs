@@ -182,7 +182,7 @@ namespace Toolkit.Tests
             {
                 a.Host.ShowFormByString("Log.FormOptionLog");
                 var page = a.Forms("Log.FormOptionLog").Single(f => f.Visible);
-                Assert.Equal(50, AddinHost.All<NumericUpDown>(page).Single(n => n.Name == "MaxCountWite").Value);
+                Assert.Equal(50, AddinHost.All<NumericUpDown>(page).Single(n => n.Name == "MaxCountWrite").Value);
                 page.Hide();
             }
         }
