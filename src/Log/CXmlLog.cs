@@ -43,7 +43,7 @@ namespace Log
         int m_MaxFileLogCache = 50;
         int m_FileLogCacheTimer = 50;
         long m_MaxLogFileSize = 50 * 1024 * 1024;
-        RegisteredWaitHandle m_RegistedThread;
+        RegisteredWaitHandle m_RegisteredWait;
         public CXmlLog(string strLogName, int nWaitSecond,int nMaxFileLogCache,int nMaxLogCache,long maxLogFileSize)
         {
             m_LogName = strLogName;
@@ -56,7 +56,7 @@ namespace Log
                 // With a positive interval the callback runs on every timeout and on every Set,
                 // since executeOnlyOnce is false; for example 3600 waits up to 3,600,000 ms
                 // between flushes.
-                m_RegistedThread = ThreadPool.RegisterWaitForSingleObject(m_Event, TimeAndWait, null, m_FileLogCacheTimer*1000, false);
+                m_RegisteredWait = ThreadPool.RegisterWaitForSingleObject(m_Event, TimeAndWait, null, m_FileLogCacheTimer*1000, false);
                 
             }
             else
@@ -99,15 +99,15 @@ namespace Log
             }
             // Pending entries are flushed before the event and nodes are released.
             this.WriteNodeToFile();
-            if (m_RegistedThread != null)
+            if (m_RegisteredWait != null)
             {
-                m_RegistedThread.Unregister(m_Event);
+                m_RegisteredWait.Unregister(m_Event);
             }
             m_Event.Close();
             m_NewNode = null;
             m_CacheNode = null;
             m_Event = null;
-            m_RegistedThread = null;
+            m_RegisteredWait = null;
             m_Doc = null;
         }
 
@@ -125,12 +125,12 @@ namespace Log
                 NodePosition.InnerText = DesktopHelp.CDesktopHelp.DicValue<string>(vDic, "Position", "");
                 LogNode.AppendChild(NodePosition);
 
-                XmlNode CDATA = m_Doc.CreateElement("Content");
+                XmlNode NodeContent = m_Doc.CreateElement("Content");
                 // InnerXml parses Value as markup, so text that is not a well-formed fragment
                 // throws; the exception is caught below, the entry is dropped and false is
                 // returned.
-                CDATA.InnerXml = DesktopHelp.CDesktopHelp.DicValue<string>(vDic, "Value", "");
-                LogNode.AppendChild(CDATA);
+                NodeContent.InnerXml = DesktopHelp.CDesktopHelp.DicValue<string>(vDic, "Value", "");
+                LogNode.AppendChild(NodeContent);
 
                 lock (m_NewNode)
                 {
