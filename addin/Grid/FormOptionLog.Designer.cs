@@ -34,7 +34,7 @@ namespace Log
             this.checkBoxAlertError = new System.Windows.Forms.CheckBox();
             this.checkBoxAlertWarn = new System.Windows.Forms.CheckBox();
             this.buttonOK = new System.Windows.Forms.Button();
-            this.buttonCancle = new System.Windows.Forms.Button();
+            this.buttonCancel = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // label1
@@ -163,18 +163,18 @@ namespace Log
             this.buttonOK.Size = new System.Drawing.Size(75, 23);
             this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
             // 
-            // buttonCancle
+            // buttonCancel
             // 
-            this.buttonCancle.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.buttonCancle.Location = new System.Drawing.Point(355, 242);
-            this.buttonCancle.Name = "buttonCancle";
-            this.buttonCancle.Size = new System.Drawing.Size(75, 23);
+            this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.buttonCancel.Location = new System.Drawing.Point(355, 242);
+            this.buttonCancel.Name = "buttonCancel";
+            this.buttonCancel.Size = new System.Drawing.Size(75, 23);
             // 
             // FormOptionLog
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.buttonCancle;
+            this.CancelButton = this.buttonCancel;
             this.ClientSize = new System.Drawing.Size(445, 277);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.textBoxLogFolder);
@@ -195,7 +195,7 @@ namespace Log
             this.Controls.Add(this.checkBoxAlertError);
             this.Controls.Add(this.checkBoxAlertWarn);
             this.Controls.Add(this.buttonOK);
-            this.Controls.Add(this.buttonCancle);
+            this.Controls.Add(this.buttonCancel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -226,6 +226,6 @@ namespace Log
         private System.Windows.Forms.CheckBox checkBoxAlertError;
         private System.Windows.Forms.CheckBox checkBoxAlertWarn;
         private System.Windows.Forms.Button buttonOK;
-        private System.Windows.Forms.Button buttonCancle;
+        private System.Windows.Forms.Button buttonCancel;
     }
 }

@@ -39,14 +39,14 @@ namespace Log
             // Limit in megabytes, converted to bytes by CLog.InitLogFile.
             this.textBoxMaxLogFileSize.Text = CLog.m_Help.ReadAddinValue<string>("MaxLogFileSize", "50");
 
-            ApplayStringTable();
+            ApplyStringTable();
             
         }
 
-        void ApplayStringTable()
+        void ApplyStringTable()
         {
             this.Text = CLog.m_Help.ReadValue("STRING_TABLE_LOG_OPTION_FORM_CAPTION","Log选项");
-            this.buttonCancle.Text = CLog.m_Help.ReadValue("STRING_TABLE_LOG_OPTION_FORM_CANCEL_BUTTON", "取消");
+            this.buttonCancel.Text = CLog.m_Help.ReadValue("STRING_TABLE_LOG_OPTION_FORM_CANCEL_BUTTON", "取消");
             this.buttonOK.Text = CLog.m_Help.ReadValue("STRING_TABLE_LOG_OPTION_FORM_OK_BUTTON", "应用");
            
             

@@ -146,7 +146,7 @@ namespace SyveVik
 
             // A value of 0 means no timer, so CXmlLog flushes only when a batch of MaxFileLogCache
             // entries fills.
-            int waitsceond = m_Help.ReadAddinValue<int>("FileLogCacheTimer", 0);
+            int nWaitSecond = m_Help.ReadAddinValue<int>("FileLogCacheTimer", 0);
             int nMaxLogCache = m_Help.ReadAddinValue<int>("MaxLogCache", 1);
             
             int nMaxFileLogCache = m_Help.ReadAddinValue<int>("MaxFileLogCache", 1);
@@ -155,7 +155,7 @@ namespace SyveVik
             // 50 gives 52,428,800.
             long nMaxLogFileSize = (long)m_Help.ReadAddinValue<int>("MaxLogFileSize", 50) * 1024 * 1024;
 
-            m_Log = new Log.CXmlLog(System.IO.Path.Combine(strpath, strLogName), waitsceond, nMaxFileLogCache, nMaxLogCache, nMaxLogFileSize);
+            m_Log = new Log.CXmlLog(System.IO.Path.Combine(strpath, strLogName), nWaitSecond, nMaxFileLogCache, nMaxLogCache, nMaxLogFileSize);
             return true;
         }
        
