@@ -1,7 +1,7 @@
 /*
  * Shows log entries in a list view grouped by provider, and filters them by log type and by source
  * module through two check-box drop-downs built in code. Entries come in one at a time through the
- * public AppendLog overloads, or in bulk when ReFilteLog replays the cached and new XML nodes held
+ * public AppendLog overloads, or in bulk when ReFilterLog replays the cached and new XML nodes held
  * by m_Log. Each entry gets a display name for its provider and is dropped if its type or module
  * is unchecked. Otherwise it becomes a row in its provider's group, and the oldest rows are
  * trimmed to the MaxLog count. Closing a drop-down after a check box changed rebuilds the whole
@@ -18,8 +18,8 @@ namespace Log
     public  partial class FormLog : Form
     {
         public CXmlLog m_Log;
-        private CheckBoxComboBox m_LogTypeFilte;
-        private CheckBoxComboBox m_ModuleTypeFilte;
+        private CheckBoxComboBox m_LogTypeFilter;
+        private CheckBoxComboBox m_ModuleTypeFilter;
         public CDesktopHelp m_Help;
         /// <summary>
         /// Maps a log type caption to its checked state; PushCheckState refreshes it from the combo
@@ -64,53 +64,53 @@ namespace Log
             CheckBoxProperties p = new CheckBoxProperties();
             p.AutoSize = true;
             
-            m_LogTypeFilte = new CheckBoxComboBox();
-            m_LogTypeFilte.DropDownStyle = ComboBoxStyle.DropDownList;
-            m_LogTypeFilte.CheckBoxProperties = p;
-            m_LogTypeFilte.DisplayMemberSingleItem = "";
-            m_LogTypeFilte.FormattingEnabled = true;
-            this.splitContainer1.Panel1.Controls.Add(m_LogTypeFilte);
-            m_LogTypeFilte.Top = label1.Top;
-            m_LogTypeFilte.Left = label1.Right;
-            label2.Left = m_LogTypeFilte.Right;
+            m_LogTypeFilter = new CheckBoxComboBox();
+            m_LogTypeFilter.DropDownStyle = ComboBoxStyle.DropDownList;
+            m_LogTypeFilter.CheckBoxProperties = p;
+            m_LogTypeFilter.DisplayMemberSingleItem = "";
+            m_LogTypeFilter.FormattingEnabled = true;
+            this.splitContainer1.Panel1.Controls.Add(m_LogTypeFilter);
+            m_LogTypeFilter.Top = label1.Top;
+            m_LogTypeFilter.Left = label1.Right;
+            label2.Left = m_LogTypeFilter.Right;
 
             // Each child name under LogTypes becomes an item captioned from LogTypes\name; its
             // initial check comes from LogFilter\name and defaults to unchecked.
             SyveVik.IList listLogType = m_Help.EnumAddinConfigChild("LogTypes");
             foreach (string vLogType in listLogType)
             {
-                m_LogTypeFilte.Items.Add(new LogType(vLogType, m_Help.ReadAddinValue<string>("LogTypes\\" + vLogType, "")));
+                m_LogTypeFilter.Items.Add(new LogType(vLogType, m_Help.ReadAddinValue<string>("LogTypes\\" + vLogType, "")));
                 // Index Count - 1 targets the check box of the item just added.
-                m_LogTypeFilte.CheckBoxItems[m_LogTypeFilte.Items.Count - 1].Checked = m_Help.ReadAddinValue<bool>("LogFilter\\"+ vLogType, false);
+                m_LogTypeFilter.CheckBoxItems[m_LogTypeFilter.Items.Count - 1].Checked = m_Help.ReadAddinValue<bool>("LogFilter\\"+ vLogType, false);
             }
 
-            m_ModuleTypeFilte = new CheckBoxComboBox();
-            m_ModuleTypeFilte.DropDownStyle = ComboBoxStyle.DropDownList;
-            m_ModuleTypeFilte.CheckBoxProperties = p;
-            m_ModuleTypeFilte.DisplayMemberSingleItem = "";
-            m_ModuleTypeFilte.FormattingEnabled = true;
-            this.splitContainer1.Panel1.Controls.Add(m_ModuleTypeFilte);
-            m_ModuleTypeFilte.Top = label2.Top;
-            m_ModuleTypeFilte.Left = label2.Right;
-            label3.Left = m_ModuleTypeFilte.Right;
+            m_ModuleTypeFilter = new CheckBoxComboBox();
+            m_ModuleTypeFilter.DropDownStyle = ComboBoxStyle.DropDownList;
+            m_ModuleTypeFilter.CheckBoxProperties = p;
+            m_ModuleTypeFilter.DisplayMemberSingleItem = "";
+            m_ModuleTypeFilter.FormattingEnabled = true;
+            this.splitContainer1.Panel1.Controls.Add(m_ModuleTypeFilter);
+            m_ModuleTypeFilter.Top = label2.Top;
+            m_ModuleTypeFilter.Left = label2.Right;
+            label3.Left = m_ModuleTypeFilter.Right;
 
             MaxLog.Left =label3.Right;
             // Both combos and MaxLog sit higher than label1 by the configured offset, 5 pixels by
             // default, so they line up with the labels.
-            m_LogTypeFilte.Top = label1.Top - m_Help.ReadAddinValue<int>("LOG_INT_CONTROLTOPALIGN", 5);
-            m_ModuleTypeFilte.Top = label1.Top - m_Help.ReadAddinValue<int>("LOG_INT_CONTROLTOPALIGN", 5);
+            m_LogTypeFilter.Top = label1.Top - m_Help.ReadAddinValue<int>("LOG_INT_CONTROLTOPALIGN", 5);
+            m_ModuleTypeFilter.Top = label1.Top - m_Help.ReadAddinValue<int>("LOG_INT_CONTROLTOPALIGN", 5);
             MaxLog.Top = label1.Top - m_Help.ReadAddinValue<int>("LOG_INT_CONTROLTOPALIGN", 5);
             label2.Top = label1.Top;
             label3.Top = label1.Top;
 
             // Handlers are attached only after the initial checks are set, so loading the config
             // does not mark the filters dirty.
-            m_LogTypeFilte.CheckBoxCheckedChanged += new EventHandler(CheckBoxCheckedChanged);
-            m_LogTypeFilte.DropDownClosed += new EventHandler(ComboBox_DropDownClosed);
-            m_LogTypeFilte.DropDown += new EventHandler(ComboBox_DropDown);
-            m_ModuleTypeFilte.CheckBoxCheckedChanged += new EventHandler(CheckBoxCheckedChanged);
-            m_ModuleTypeFilte.DropDown += new EventHandler(ComboBox_DropDown);
-            m_ModuleTypeFilte.DropDownClosed += new EventHandler(ComboBox_DropDownClosed);
+            m_LogTypeFilter.CheckBoxCheckedChanged += new EventHandler(CheckBoxCheckedChanged);
+            m_LogTypeFilter.DropDownClosed += new EventHandler(ComboBox_DropDownClosed);
+            m_LogTypeFilter.DropDown += new EventHandler(ComboBox_DropDown);
+            m_ModuleTypeFilter.CheckBoxCheckedChanged += new EventHandler(CheckBoxCheckedChanged);
+            m_ModuleTypeFilter.DropDown += new EventHandler(ComboBox_DropDown);
+            m_ModuleTypeFilter.DropDownClosed += new EventHandler(ComboBox_DropDownClosed);
             m_DirtyFlag = false;
         }
 
@@ -138,7 +138,7 @@ namespace Log
                 return;
             }
             m_DirtyFlag = false;
-            ReFilteLog();
+            ReFilterLog();
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace Log
         /// Rebuilds the view from scratch. Rows and groups are cleared first, then cached nodes are
         /// replayed before new nodes, each under a lock on its own node.
         /// </summary>
-        private void ReFilteLog()
+        private void ReFilterLog()
         {
             listViewLog.Items.Clear();
             listViewLog.Groups.Clear();
@@ -245,8 +245,8 @@ namespace Log
                 return;
             }
 
-            this.PushCheckState(m_CheckLogType, m_LogTypeFilte);
-            this.PushCheckState(m_CheckModuleType, m_ModuleTypeFilte);
+            this.PushCheckState(m_CheckLogType, m_LogTypeFilter);
+            this.PushCheckState(m_CheckModuleType, m_ModuleTypeFilter);
             if (m_CheckModuleType.ContainsKey(providerName))
             {
                 if (!m_CheckModuleType[providerName])
@@ -258,8 +258,8 @@ namespace Log
             {
                 // The first entry from a new module adds that module to the drop-down, checked,
                 // and is then shown if its type passes.
-                m_ModuleTypeFilte.Items.Add(providerName);
-                m_ModuleTypeFilte.CheckBoxItems[m_ModuleTypeFilte.Items.Count - 1].Checked = true;
+                m_ModuleTypeFilter.Items.Add(providerName);
+                m_ModuleTypeFilter.CheckBoxItems[m_ModuleTypeFilter.Items.Count - 1].Checked = true;
                 
             }
             
@@ -325,9 +325,9 @@ namespace Log
         /// Adds one row under its provider's group, creating the group when no existing group name
         /// matches case-insensitively.
         /// </summary>
-        public void AppendLog(string strProvier, string strTimer, string vLogType, string strLog, string strPostion)
+        public void AppendLog(string strProvider, string strTime, string vLogType, string strLog, string strPosition)
         {
-            strProvier = ProviderName(strProvier);
+            strProvider = ProviderName(strProvider);
             // A zero count is treated as 1. Oldest rows are removed until fewer than icount remain
             // before the new row is added, so the list keeps icount rows; with MaxLog at 1000 and
             // 1000 rows, one row is removed.
@@ -340,22 +340,22 @@ namespace Log
             {
                 listViewLog.Items.RemoveAt(0);
             }
-            ListViewItem item = listViewLog.Items.Add(strProvier);
-            item.SubItems.Add(strTimer);
+            ListViewItem item = listViewLog.Items.Add(strProvider);
+            item.SubItems.Add(strTime);
             item.SubItems.Add(vLogType);
             item.SubItems.Add(strLog);
-            item.SubItems.Add(strPostion);
+            item.SubItems.Add(strPosition);
             foreach (ListViewGroup group in listViewLog.Groups)
             {
-                if (string.Compare(group.Name, strProvier, true) == 0)
+                if (string.Compare(group.Name, strProvider, true) == 0)
                 {
                     group.Items.Add(item);
                     return;
                 }
             }
             {
-                ListViewGroup group= new ListViewGroup(strProvier);
-                group.Name = strProvier;
+                ListViewGroup group= new ListViewGroup(strProvider);
+                group.Name = strProvider;
                 listViewLog.Groups.Add(group);
                 group.Items.Add(item);
             }
