@@ -46,10 +46,10 @@ namespace Starts.Mitetor.Log
 		protected int GetLevelFromName(string name)
 		{
 			string value = name.ToLower();
-			if (value.Equals(LEVEL_DETAIL)) return 10;
-			else if (value.Equals(LEVEL_INFORMATION)) return 20;
-			else if (value.Equals(LEVEL_WARNING)) return 30;
-			else if (value.Equals(LEVEL_ERROR)) return 40;
+			if (value.Equals(LEVEL_DETAIL)) return (int)LogType.Detail;
+			else if (value.Equals(LEVEL_INFORMATION)) return (int)LogType.Infomation;
+			else if (value.Equals(LEVEL_WARNING)) return (int)LogType.Warning;
+			else if (value.Equals(LEVEL_ERROR)) return (int)LogType.Error;
 			else 
 			{
 				try
