@@ -34,7 +34,7 @@ namespace COMM
             }
             catch
             {
-                _path = "c:\\" + "LOG";
+                _path = "c:\\LOG";
             }
         }
         /// <summary>

@@ -386,11 +386,11 @@ namespace Log
             // A paused log or vCache false skips the file; the panel still shows the entry.
             if (!m_bIsLogPause && vCache)
             {
-                m_Log.WriteLog(vLog as SyveVik.IDictionary);
+                m_Log.WriteLog(vLog);
             }
 
             // The alert check runs after the row is stored, whatever the view filter decided.
-            AlertLog(vLog as SyveVik.IDictionary);
+            AlertLog(vLog);
 
             return true;
         }

@@ -65,10 +65,10 @@ namespace Log
             SetGDCFile();
             LogFileName.Text = CLog.m_Help.ReadAddinValue<string>("LogFileName","");
 
-            MaxTimeWrite.Value = (decimal)ReadIntConfig("FileLogCacheTimer", 50, 50, 600);
-            MaxCountWrite.Value = (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100);
-            MaxCacheCount.Value = (decimal)ReadIntConfig("MaxLogCache", 1000, 1000, 10000);
-            MaxLogFileSize.Value = (decimal)ReadIntConfig("MaxLogFileSize", 1, 1, 100);
+            MaxTimeWrite.Value = ReadIntConfig("FileLogCacheTimer", 50, 50, 600);
+            MaxCountWrite.Value = ReadIntConfig("MaxFileLogCache", 50, 50, 100);
+            MaxCacheCount.Value = ReadIntConfig("MaxLogCache", 1000, 1000, 10000);
+            MaxLogFileSize.Value = ReadIntConfig("MaxLogFileSize", 1, 1, 100);
 
             SyveVik.IList keys = CLog.m_Help.EnumAddinConfigChild("LogTypes");
             foreach (string strValue in keys)
@@ -113,22 +113,22 @@ namespace Log
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("LogFileName", "FileName", true, LogFileName.Text);
             }
-            if (MaxTimeWrite.Value != (decimal)ReadIntConfig("FileLogCacheTimer", 50, 50, 600))
+            if (MaxTimeWrite.Value != ReadIntConfig("FileLogCacheTimer", 50, 50, 600))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("FileLogCacheTimer", typeof(int).ToString(), true, MaxTimeWrite.Value);
             }
-            if (MaxCountWrite.Value != (decimal)ReadIntConfig("MaxFileLogCache", 50, 50, 100))
+            if (MaxCountWrite.Value != ReadIntConfig("MaxFileLogCache", 50, 50, 100))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("MaxFileLogCache", typeof(int).ToString(), true, MaxCountWrite.Value);
             }
-            if (MaxCacheCount.Value != (decimal)ReadIntConfig("MaxLogCache", 1000, 1000, 10000))
+            if (MaxCacheCount.Value != ReadIntConfig("MaxLogCache", 1000, 1000, 10000))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("MaxLogCache", typeof(int).ToString(), true, MaxCacheCount.Value);
             }
-            if (MaxLogFileSize.Value != (decimal)ReadIntConfig("MaxLogFileSize", 1, 1, 100))
+            if (MaxLogFileSize.Value != ReadIntConfig("MaxLogFileSize", 1, 1, 100))
             {
                 bChange = true;
                 CLog.m_Help.SaveAddinValue("MaxLogFileSize", typeof(int).ToString(), true, MaxLogFileSize.Value);

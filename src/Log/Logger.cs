@@ -27,7 +27,7 @@ namespace Log
         /// The CodeBase URI is turned into a local path so the log is placed in the folder holding
         /// this assembly.
         /// </summary>
-        private string sysPath = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString()).LocalPath);
+        private string sysPath = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         static private Logger instance;
         private string m_LogFile;
         private StreamWriter m_StreamWriter;
@@ -51,11 +51,10 @@ namespace Log
            
                 SetupAndOpenFile();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // An open failure leaves the writer null with FileError set, so later LogEvent
                 // calls return without writing.
-                var exex = ex.Message;
             }
         }
 

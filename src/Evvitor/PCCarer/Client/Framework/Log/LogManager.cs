@@ -13,7 +13,6 @@ namespace Evvitor.PCCarer.Client.Framework.Log
         ILogManager,
         IRunable
     {
-        private string sn = "";
         private log4net.ILog pccarerlogger;
         private log4net.ILog systemlogger;
         private IPlatform platform;
