@@ -52,15 +52,15 @@ namespace Starts.Mitetor.Log {
 
 		#region 级别名称转化
 		protected int GetLevelFromName(string name) {
-			string nameadd = name.ToLower();
+			string lowerName = name.ToLower();
 
-			if (nameadd.Equals(LEVEL_DETAIL))
+			if (lowerName.Equals(LEVEL_DETAIL))
 				return (int)LogType.Detail;
-			else if (nameadd.Equals(LEVEL_INFORMATION))
+			else if (lowerName.Equals(LEVEL_INFORMATION))
 				return (int)LogType.Infomation;
-			else if (nameadd.Equals(LEVEL_WARNING))
+			else if (lowerName.Equals(LEVEL_WARNING))
 				return (int)LogType.Warning;
-			else if (nameadd.Equals(LEVEL_ERROR))
+			else if (lowerName.Equals(LEVEL_ERROR))
 				return (int)LogType.Error;
 			else {
 				try {
